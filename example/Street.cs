@@ -135,11 +135,7 @@ public static class Street
         car.carFireDrive = Make("DriveFire", car1Drive, active: false);
 
         GameObject policeCar = Make("PoliceCar", traffic, -30, 0, -40);
-        CarScript police = Car(policeCar, traffic, lines);
-        police._IsPoliceCar = true;
-        police._CanBeGanged = false;
-        police._IsHaveWheel = false;
-        police.policeManInCar = new[] { Officer("Police1", policeCar, 1), Officer("Police2", policeCar, 0) };
+        Car(policeCar, traffic, lines, true).policeManInCar = new[] { Officer("Police1", policeCar, 1), Officer("Police2", policeCar, 0) };
 
         GameObject pedestrian = Make("Pedestrian", traffic, -10, 0, 10, "Enemy");
         WalkinPersonScript person = pedestrian.AddComponent<WalkinPersonScript>();
@@ -152,10 +148,7 @@ public static class Street
         person.lineList = new[] { Line("PeopleLine", traffic, "PeopleWayPoint", 0, new Vector3(-10, 0, 15), new Vector3(-10, 0, 25), new Vector3(-10, 0, 35)) };
 
         GameObject policeCar2 = Make("PoliceCar2", null, -60, 0, 0, active: false);
-        CarScript police2 = Car(policeCar2, traffic, lines);
-        police2._IsPoliceCar = true;
-        police2._CanBeGanged = false;
-        police2._IsHaveWheel = false;
+        Car(policeCar2, traffic, lines, true);
         player.policeCarAdditional = new[] { policeCar2 };
 
         // Zones, door, preview character
@@ -207,9 +200,12 @@ public static class Street
         return line;
     }
 
-    static CarScript Car(GameObject body, GameObject traffic, GameObject[] lines)
+    static CarScript Car(GameObject body, GameObject traffic, GameObject[] lines, bool isPolice = false)
     {
         CarScript car = body.AddComponent<CarScript>();
+        car._IsPoliceCar = isPolice;
+        car._CanBeGanged = !isPolice;
+        car._IsHaveWheel = !isPolice;
         body.AddComponent<NavMeshAgent>().speed = 15;
         body.AddComponent<Rigidbody>();
         body.AddComponent<BoxCollider>();
