@@ -71,7 +71,7 @@ public static class Program
         {
             return words.Length < 2 ? "malformed: " + string.Join(" ", words) : "unknown object: " + words[1];
         }
-        if (command == "show")
+        if (command == "show" && words.Length == 2)
         {
             return Describe(target);
         }
@@ -91,21 +91,25 @@ public static class Program
             target.SendMessage(command == "touch" ? "OnTriggerEnter" : "OnTriggerExit", collider);
             return null;
         }
-        if (command == "send" && (words.Length == 3 || words.Length == 4))
+        if (command == "send" && (words.Length == 3 || (words.Length == 4 && (words[3] is "true" or "false" || !float.IsNaN(numbers[2])))))
         {
-            object value = words.Length < 4 ? null : bool.TryParse(words[3], out bool flag) ? flag : float.IsNaN(numbers[2]) ? (object)words[3] : numbers[2];
-            if (target != null)
-            {
-                return target.SendMessage(words[2], value) ? null : "unknown method: " + words[2];
-            }
+            object value = words.Length < 4 ? null : words[3] is "true" or "false" ? words[3] == "true" : numbers[2];
             // A static class of the scripts, such as SaveLoad, takes a send too.
-            MethodInfo method = typeof(PlayerScript).Assembly.GetType(words[1])?.GetMethod(words[2], BindingFlags.Static | BindingFlags.Public);
-            if (method == null)
+            MethodInfo method = target != null ? null
+                : typeof(PlayerScript).Assembly.GetType(words[1])?.GetMethod(words[2], BindingFlags.Static | BindingFlags.Public);
+            try
             {
-                return "unknown object or method: " + words[1] + " " + words[2];
+                if (target != null)
+                {
+                    return target.SendMessage(words[2], value) ? null : "unknown method: " + words[2];
+                }
+                method?.Invoke(null, null);
+                return method == null ? "unknown object or method: " + words[1] + " " + words[2] : null;
             }
-            method.Invoke(null, null);
-            return null;
+            catch (Exception e)
+            {
+                return "not taken: " + (e.InnerException ?? e).Message;
+            }
         }
         return "malformed: " + string.Join(" ", words);
     }

@@ -71,7 +71,10 @@ public static class Street
 
         player.sliderRun = Make("RunImage", canvas).AddComponent<Image>();
         player.joystickScript = Make("Joystick", joysticks).AddComponent<ETCJoystick>();
+        player.joystickScript.tmSpeed = 6;
         player.joystickCarScript = Make("JoystickCar", joysticks).AddComponent<ETCJoystick>();
+        player.joystickCarScript.followDistance = 10;
+        player.joystickCarScript.followHeight = 5;
         player.joystickShootScript = Make("JoystickShoot", joysticks).AddComponent<ETCJoystick>();
         player.touchPadShootScript = Make("TouchPadShoot", joysticks).AddComponent<ETCTouchPad>();
         player.healthSlider = Make("HealthSlider", canvas).AddComponent<Slider>();

@@ -17,9 +17,9 @@ namespace UnityStandardAssets.Vehicles.Car
 public class ETCJoystick : MonoBehaviour
 {
     public bool activated;
-    public float tmSpeed = 6f;
-    public float followDistance = 10f;
-    public float followHeight = 5f;
+    public float tmSpeed;
+    public float followDistance;
+    public float followHeight;
     public bool enableWallDetection;
 }
 

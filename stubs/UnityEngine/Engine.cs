@@ -119,6 +119,7 @@ namespace UnityEngine
                 return false;
             }
             ParameterInfo[] parameters = method.GetParameters();
+            // A value of the wrong kind throws here, to the caller.
             object[] args = parameters.Length == 0 ? null
                 : new[] { value is IConvertible && !parameters[0].ParameterType.IsInstanceOfType(value)
                     ? Convert.ChangeType(value, parameters[0].ParameterType) : value };
@@ -139,6 +140,12 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator body)
         {
+            if (!owner.gameObject.activeInHierarchy)
+            {
+                errors.Add(new InvalidOperationException("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!"));
+                Console.Error.WriteLine(errors[^1].Message);
+                return null;
+            }
             var routine = new Routine { owner = owner, body = body };
             routines.Add(routine);
             Resume(routine);
