@@ -20,6 +20,7 @@ public abstract class StreetTest : IDisposable
     protected StreetTest()
     {
         Console.SetOut(printed);
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
         SceneManager.sceneLoader = index => Street.Build();
         Engine.Clear();
         Engine.errors.Clear();

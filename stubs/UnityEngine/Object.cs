@@ -18,17 +18,10 @@ namespace UnityEngine
 
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
+        /// <summary>Removes a GameObject with its children from the scene.</summary>
         public static void Destroy(Object obj)
         {
-            if (obj is GameObject go)
-            {
-                go.MarkDestroyed();
-            }
-            else if (obj is Component component)
-            {
-                component.gameObject.components.Remove(component);
-                component.destroyed = true;
-            }
+            (obj as GameObject)?.MarkDestroyed();
             Engine.EndCoroutines();
         }
 
