@@ -91,7 +91,7 @@ namespace UnityEngine
             }
             foreach (MonoBehaviour script in scripts)
             {
-                if (script.started && script.enabled && script.gameObject.activeInHierarchy && !script.destroyed)
+                if (script.started && script.enabled && script.gameObject.activeInHierarchy)
                 {
                     Call(script, "Update");
                 }
