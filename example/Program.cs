@@ -83,10 +83,19 @@ public static class Program
         if ((command == "touch" || command == "leave") && (words.Length == 3 || words.Length == 4))
         {
             GameObject other = Street.Named(words[2]);
-            Collider collider = other?.GetComponents<Collider>().FirstOrDefault(c => words.Length == 3 || c.GetType().Name == words[3]);
+            Collider collider = other?.GetComponents<Collider>().OrderBy(c => !c.enabled).FirstOrDefault(c => words.Length == 3 || c.GetType().Name == words[3]);
             if (collider == null)
             {
                 return "no such collider: " + string.Join(" ", words.Skip(2));
+            }
+            // As in the game, a trigger fires only between enabled colliders of active objects.
+            if (!other.activeInHierarchy || !collider.enabled)
+            {
+                return "not touched: " + other.name + (other.activeInHierarchy ? "'s " + collider.GetType().Name + " is off" : " is hidden");
+            }
+            if (!target.activeInHierarchy || !target.GetComponents<Collider>().Any(c => c.enabled))
+            {
+                return "not touched: " + target.name + (target.activeInHierarchy ? " has no collider on" : " is hidden");
             }
             target.SendMessage(command == "touch" ? "OnTriggerEnter" : "OnTriggerExit", collider);
             return null;
@@ -133,7 +142,8 @@ public static class Program
     {
         NavMeshAgent agent = target.GetComponent<NavMeshAgent>();
         Animator animator = target.GetComponent<Animator>();
-        string text = target.name + (target.activeInHierarchy ? " active" : " inactive") + " at " + target.transform.position
+        string text = target.name + (target.activeInHierarchy ? " active" : " inactive") + " tag " + target.tag + " layer " + target.layer
+            + " at " + target.transform.position
             + " rotation " + target.transform.localRotation.eulerAngles
             + (agent == null ? "" : " | agent " + (agent.enabled ? "on" : "off") + (agent.isStopped ? " stopped" : "")
                 + " speed " + Format(agent.speed) + " to " + agent.destination)
@@ -144,8 +154,29 @@ public static class Program
                 .GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                 .Select(f => " " + f.Name + "=" + Format(f.GetValue(script))));
         }
+        // Then the engine's own components, as the scripts left them.
+        foreach (var kind in target.GetComponents<Component>().Where(c => !(c is MonoBehaviour || c is Transform || c is NavMeshAgent)).GroupBy(c => c.GetType()))
+        {
+            int index = 0;
+            foreach (Component component in kind)
+            {
+                text += "\n  " + kind.Key.Name + (kind.Count() > 1 ? "[" + index++ + "]" : "") + State(component);
+            }
+        }
         return text;
     }
+
+    static string State(Component component) => component switch
+    {
+        AudioSource audio => audio.isPlaying ? " playing" : " stopped",
+        ParticleSystem particles => particles.isPlaying ? " playing" : " stopped",
+        Rigidbody body => " drag=" + body.drag.ToString("0.########", CultureInfo.InvariantCulture) + " velocity=" + body.velocity
+            + (body.isKinematic ? " kinematic" : "") + (body.useGravity ? "" : " no gravity"),
+        Collider collider => collider.enabled ? " on" : " off",
+        Renderer renderer => renderer.enabled ? " on" : " off",
+        Behaviour behaviour => behaviour.enabled ? " on" : " off",
+        _ => ""
+    };
 
     static string Format(object value) => value switch
     {

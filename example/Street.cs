@@ -130,6 +130,7 @@ public static class Street
         car1Drive.AddComponent<CarPlayerScript>().door = Make("CarDoor", car1Drive, -1, 0, 0, active: false);
         car1Drive.AddComponent<Rigidbody>();
         car1Drive.AddComponent<BoxCollider>();
+        car1Drive.AddComponent<CapsuleCollider>(); // the front, which CarScript tells apart from the body
         Driver("DriverDrive", car1Drive);
         Make("WaypointTargetObject", car1Drive, 0, 3, -6);
         car.carMeshDrive = Make("DriveMesh", car1Drive);

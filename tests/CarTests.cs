@@ -55,7 +55,7 @@ public class CarTests : StreetTest
         Assert.Equal(Get("Car1Drive"), Get<PlayerScript>("MAX")._CarGangedForDrive);
         Run("touch PoliceCar MAX CapsuleCollider");
         Assert.Equal("Slip", LastTrigger("MAX"));
-        Assert.Equal(100f, Get<Rigidbody>("MAX").velocity.magnitude, 3);
+        Assert.Equal(0, Vector3.Distance(new Vector3(40, 0, 70).normalized * 100, Get<Rigidbody>("MAX").velocity), 2);
         Assert.Equal(0f, Get<NavMeshAgent>("PoliceCar").speed);
         Run("wait 12");
         Assert.Equal((15f, 30f), (Get<NavMeshAgent>("PoliceCar").speed, Get<NavMeshAgent>("PoliceCar").acceleration));
@@ -66,7 +66,7 @@ public class CarTests : StreetTest
     {
         TakeOverCar1();
         ETCJoystick camera = Get<PlayerScript>("MAX").joystickCarScript;
-        Run("touch PoliceCar MAX CapsuleCollider");
+        Run("touch PoliceCar Car1Drive CapsuleCollider");
         Assert.Equal(90, Car1.currentCarHealth);
         Assert.Equal((15f, 7.5f), (camera.followDistance, camera.followHeight));
         Assert.True(Audio("PoliceCar", 1).isPlaying);
@@ -82,15 +82,15 @@ public class CarTests : StreetTest
     {
         TakeOverCar1();
         Get<CarScript>("PoliceCar").isInShootingZone = true;
-        Run("touch PoliceCar MAX BoxCollider");
+        Run("touch PoliceCar Car1Drive BoxCollider");
         Assert.Equal(70, Car1.currentCarHealth);
-        Run("wait 7", "touch PoliceCar MAX BoxCollider", "wait 7", "touch PoliceCar MAX BoxCollider", "wait 7");
+        Run("wait 7", "touch PoliceCar Car1Drive BoxCollider", "wait 7", "touch PoliceCar Car1Drive BoxCollider", "wait 7");
         Assert.Equal(10, Car1.currentCarHealth);
         Get<CarScript>("PoliceCar").isInShootingZone = false;
-        Run("touch PoliceCar MAX BoxCollider", "wait 1");
+        Run("touch PoliceCar Car1Drive BoxCollider", "wait 1");
         Assert.Equal(10, Car1.currentCarHealth);
         Get<CarScript>("PoliceCar").isInShootingZone = true;
-        Run("wait 7", "touch PoliceCar MAX BoxCollider", "wait 0.6");
+        Run("wait 7", "touch PoliceCar Car1Drive BoxCollider", "wait 0.6");
         Assert.True(Get("DriveFire").activeSelf);
         Assert.False(PlayerScript._IsCarControll);
         Assert.True(Audio("PoliceCar", 2).isPlaying);

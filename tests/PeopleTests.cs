@@ -30,10 +30,15 @@ public class PeopleTests : StreetTest
     public void AShotOfficerDropsItsMagazineCallsMorePoliceAndLaterGoesAway()
     {
         LaunchOfficers();
-        Run("touch Police1 Bullet", "touch Police2 Bullet");
+        Run("send MAX SetPistol", "send MAX ShootPistol", "touch Police1 Bullet");
         Assert.Equal("Dead", LastTrigger("Police1"));
-        Assert.True(Get("BulletMag").activeSelf);
         Assert.False(Get("Bullet").activeSelf || Get("Police1Pistol").activeSelf);
+        Run("wait 0.3");
+        Shoot("Police2");
+        Run("touch MAX BulletMag");
+        Assert.Equal("26", Get<PlayerScript>("MAX").bulletText.text);
+        Assert.False(Get("BulletMag").activeSelf);
+        Assert.True(Audio("MAX", 7).isPlaying);
         Run("wait 5");
         Assert.True(PoliceWalkScript._IsStartShootingTrigger);
         Run("wait 15");
@@ -76,8 +81,11 @@ public class PeopleTests : StreetTest
     {
         Run("put MAX 0 0 -100", "send Pedestrian AccidentByCar");
         Assert.Equal("Slip", LastTrigger("Pedestrian"));
-        Run("wait 4", "touch Pedestrian MAX SphereCollider", "wait 1", "touch Pedestrian MAX SphereCollider");
+        Run("wait 4");
+        Jab("Pedestrian");
+        Jab("Pedestrian");
         Assert.Equal("Dead", LastTrigger("Pedestrian"));
+        Assert.Equal("not touched: Pedestrian has no collider on", Program.Run("touch Pedestrian PeopleLinePoint1"));
         Assert.Equal("$ 25", Get<PlayerScript>("MAX").currentMoneyText.text);
         Assert.True(Yellow("Star1") && !Yellow("Star2"));
         Run("wait 20");
@@ -88,7 +96,7 @@ public class PeopleTests : StreetTest
     [Fact]
     public void AShotPedestrianStartsTheCatchAndIsGoneForGood()
     {
-        Run("touch Pedestrian Bullet");
+        Run("send MAX SetPistol", "send MAX ShootPistol", "touch Pedestrian Bullet");
         Assert.True(PoliceWalkScript._IsStartCatch);
         Run("wait 39.9");
         Assert.True(Get("Pedestrian").activeSelf);

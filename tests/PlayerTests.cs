@@ -77,14 +77,16 @@ public class PlayerTests : StreetTest
         SphereCollider jab = Get<SphereCollider>("MAX");
         Run("send MAX StartJabAnimation", "wait 0.2");
         Assert.False(jab.enabled);
-        Run("wait 0.1");
+        Run("wait 0.1", "touch Pedestrian MAX SphereCollider");
         Assert.True(jab.enabled);
-        Run("wait 0.6");
-        Assert.False(jab.enabled);
-        Run("touch Pedestrian MAX SphereCollider");
         Assert.Equal("TakeJab", LastTrigger("Pedestrian"));
         Assert.Equal(65, Field<int>(Get<WalkinPersonScript>("Pedestrian"), "currentHealth"));
-        Run("wait 1.1", "touch Pedestrian MAX SphereCollider", "wait 1.1", "touch Pedestrian MAX SphereCollider");
+        Run("wait 0.6");
+        Assert.False(jab.enabled);
+        Assert.Equal("not touched: MAX's SphereCollider is off", Program.Run("touch Pedestrian MAX SphereCollider"));
+        Run("wait 1");
+        Jab("Pedestrian");
+        Jab("Pedestrian");
         Assert.Equal("Dead", LastTrigger("Pedestrian"));
     }
 
@@ -100,10 +102,8 @@ public class PlayerTests : StreetTest
         Run("wait 0.3");
         Assert.False(Max.bullet.activeSelf);
         Assert.Equal("7", Max.bulletText.text);
-        Run("touch MAX BulletMag");
-        Assert.Equal("27", Max.bulletText.text);
-        Assert.False(Get("BulletMag").activeSelf);
-        Assert.True(Audio("MAX", 7).isPlaying);
+        Assert.Equal("not touched: BulletMag is hidden", Program.Run("touch MAX BulletMag"));
+        Assert.Equal("7", Max.bulletText.text);
         Run("send MAX SetPistol");
         Assert.True(Get("StateIconHand").activeSelf && Get("RadarCarCamera").activeSelf && Max.joystickScript.enabled);
     }
@@ -126,11 +126,14 @@ public class PlayerTests : StreetTest
     [Fact]
     public void JabBulletAndCarEachHurtAndBelowZeroTheStreetIsBuiltAgain()
     {
-        Run("touch MAX Pedestrian SphereCollider", "wait 0.1");
+        Vector3 at = Get("Pedestrian").transform.position;
+        Run($"put MAX {at.x + 1.5f} 0 {at.z}", "wait 1.3", "touch MAX Pedestrian SphereCollider", "wait 0.1");
         Assert.Equal("TakeJab", LastTrigger("MAX"));
         Assert.True(Get<ParticleSystem>("Blood").isPlaying);
         Assert.Equal(0.9f, Max.healthSlider.value, 3);
-        Run("wait 1.3", "touch MAX Police1Bullet");
+        Run("put MAX 0 0 0");
+        LaunchOfficers();
+        ShotByPolice1();
         Assert.Equal(0.8f, Max.healthSlider.value, 3);
         Run("send MAX AccidentByCar");
         Assert.Equal("Slip", LastTrigger("MAX"));
@@ -140,13 +143,23 @@ public class PlayerTests : StreetTest
         Assert.Equal(0.7f, Max.healthSlider.value, 3);
         for (int i = 0; i < 8; i++)
         {
-            Run("wait 1.3", "touch MAX Police1Bullet");
+            ShotByPolice1();
         }
         Assert.Equal("Dead", LastTrigger("MAX"));
         GameObject dead = Get("MAX");
         Run("wait 3.5");
         Assert.False(dead);
         Assert.Equal(1f, Max.healthSlider.value);
+    }
+
+    /// <summary>Once MAX can be hurt again, Police1's next bullet in flight touches him.</summary>
+    void ShotByPolice1()
+    {
+        while (!Get("Police1Bullet").activeInHierarchy || Field<bool>(Max, "isByDamage"))
+        {
+            Run("wait 0.02");
+        }
+        Run("touch MAX Police1Bullet");
     }
 
     [Fact]
@@ -178,6 +191,7 @@ public class PlayerTests : StreetTest
     {
         Run("touch Car1 MAX CapsuleCollider", "send MAX StartDrive");
         Assert.Equal(0.00001f, Get<Rigidbody>("Car1Drive").drag);
+        Assert.Contains("Rigidbody drag=0.00001 ", Program.Run("show Car1Drive"));
         Run("send MAX StopDrive");
         Assert.Equal(0.1f, Get<Rigidbody>("Car1Drive").drag);
     }
@@ -185,13 +199,16 @@ public class PlayerTests : StreetTest
     [Fact]
     public void ACatchGivesTwoStarsThenShootingZoneAndADeadOfficerThreeStarsAndMorePolice()
     {
-        Run("touch Pedestrian Bullet", "wait 0.3");
+        Run("send MAX SetPistol");
+        Shoot("Pedestrian");
         Assert.True(Yellow("Star1") && Yellow("Star2") && !Yellow("Star3"));
         Run("wait 3");
         Assert.True(Audio("MAX", 1).isPlaying);
         Assert.True(Get<CarScript>("Car1").isInShootingZone && Get<WalkinPersonScript>("Pedestrian").isInShootingZone);
         Assert.False(Get("PoliceCar2").activeSelf);
-        Run("wait 1", "touch Police1 Bullet", "wait 5.3");
+        Run("wait 1");
+        Shoot("Police1");
+        Run("wait 5.3");
         Assert.True(Yellow("Star3"));
         Assert.True(Audio("MAX", 2).isPlaying && !Audio("MAX", 1).isPlaying);
         Assert.True(Get("PoliceCar2").activeSelf && Get<CarScript>("PoliceCar2").isInShootingZone);

@@ -59,6 +59,12 @@ public abstract class StreetTest : IDisposable
 
     protected static bool Yellow(string name) => Get<Image>(name).color.Equals(Color.yellow);
 
+    /// <summary>MAX jabs, and his sphere, once open, touches the target.</summary>
+    protected static void Jab(string target) => Run("send MAX StartJabAnimation", "wait 0.3", "touch " + target + " MAX SphereCollider", "wait 1.4");
+
+    /// <summary>MAX, pistol out, shoots, and the bullet in flight touches the target.</summary>
+    protected static void Shoot(string target) => Run("send MAX ShootPistol", "touch " + target + " Bullet", "wait 0.3");
+
     /// <summary>MAX walks to Car1, drags its driver out and drives it.</summary>
     protected static void TakeOverCar1() => Run("touch Car1 MAX CapsuleCollider", "send MAX SitInCar", "wait 8");
 

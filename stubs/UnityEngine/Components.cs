@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine's components that the scripts use: Animator, Animation,
 // NavMeshAgent, Rigidbody, AudioSource, ParticleSystem, the Collider and Renderer kinds, Camera,
 // and the statics Screen, LayerMask and Application, with HideInInspector. No physics, sound or
-// drawing: they keep the values the scripts set, an agent walks straight to its destination, and
-// Application.Quit is handed to the host.
+// drawing: they keep the values the scripts set, an agent walks straight to its destination facing
+// its way, and Application.Quit is handed to the host.
 using System;
 using System.Collections.Generic;
 
@@ -22,7 +22,7 @@ namespace UnityEngine
     }
 
     /// <summary>Moves its transform straight toward its destination at its speed each frame while
-    /// enabled and not stopped; there is no path finding.</summary>
+    /// enabled and not stopped, turned to face its horizontal way; there is no path finding.</summary>
     public class NavMeshAgent : Behaviour
     {
         public float speed = 3.5f;
@@ -46,6 +46,11 @@ namespace UnityEngine
             }
             Vector3 way = target.Value - transform.position;
             float step = speed * deltaTime;
+            Vector3 ahead = new Vector3(way.x, 0, way.z);
+            if (step > 0 && ahead.magnitude > 1e-5f)
+            {
+                transform.rotation = Quaternion.LookRotation(ahead);
+            }
             transform.position = way.magnitude <= step ? target.Value : transform.position + way.normalized * step;
         }
     }
