@@ -554,7 +554,7 @@ public class CarScript : MonoBehaviour
 
             playerS.joystickCarScript.followDistance = playerS.joystickCarScript.followDistance / 1.5f;
             playerS.joystickCarScript.followHeight = playerS.joystickCarScript.followHeight / 1.5f;
-            playerS.joystickCarScript.enableWallDetection = false;
+            playerS.joystickCarScript.enableWallDetection = true;
         }
 
         // Once the driven car's health is gone while the player is driving, SitInCar is called and

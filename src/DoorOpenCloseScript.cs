@@ -21,6 +21,7 @@ public class DoorOpenCloseScript : MonoBehaviour {
     {
         isOpenning = true;
         doorStatus = false;
+        StopAllCoroutines();
         // Doors swing around local z with x held at 270: 60 degrees when open, doorCloseAngle (0
         // unless set) when closed.
         StartCoroutine( moveDoor(Quaternion.Euler(270, 0, doorOpenAngle)));
@@ -30,12 +31,13 @@ public class DoorOpenCloseScript : MonoBehaviour {
     {
         isOpenning = false;
         doorStatus = true;
+        StopAllCoroutines();
         StartCoroutine(moveDoor(Quaternion.Euler(270, 0, doorCloseAngle)));
     }
 
     public IEnumerator moveDoor(Quaternion dest)
     {
-        isOpenning = true;
+        isOpenning = !doorStatus;
         while (Quaternion.Angle(transform.localRotation, dest) > 0.0f)
 
         {

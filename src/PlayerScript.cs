@@ -155,7 +155,7 @@ public class PlayerScript : MonoBehaviour
     public IEnumerator RestartAfterAccidentByCar()
     {
         isJabbing = true;
-        if (currentHealth < 0)
+        if (currentHealth <= 0)
         {
             animControll.SetTrigger("Dead");
             yield return new WaitForSeconds(3.5f);
@@ -394,7 +394,7 @@ public class PlayerScript : MonoBehaviour
 		currentHealth -= 10;
 		healthSlider.value = (float)currentHealth / 100;
 		//уменьшение здоровья
-		if (currentHealth < 0)
+		if (currentHealth <= 0)
 		{
 			joystickScript.transform.parent.gameObject.SetActive (false);
 			animControll.SetTrigger ("Dead");
@@ -418,7 +418,7 @@ public class PlayerScript : MonoBehaviour
 		currentHealth -= 10;
 		healthSlider.value = (float)currentHealth / 100;
 		//уменьшение здоровья
-		if (currentHealth < 0)
+		if (currentHealth <= 0)
 		{
 			animControll.SetTrigger ("Dead");
 			yield return new WaitForSeconds (3.5f);
@@ -463,11 +463,11 @@ public class PlayerScript : MonoBehaviour
 			{
 				GameObject.Find ("RadarCarCamera").GetComponent<Camera> ().enabled = false;
 			}
-			if 	(_CarGangedNav.GetComponentInChildren<DriverScript> ()
-				&& _CarGangedNav.GetComponentInChildren<DriverScript> ().gameObject)
+			if 	(_CarGangedNav.GetComponentInChildren<DriverScript> (true)
+				&& _CarGangedNav.GetComponentInChildren<DriverScript> (true).gameObject)
 			{
-				_CarGangedForDrive.GetComponentInChildren<DriverScript> ().gameObject.SetActive (false);
-				_CarGangedNav.GetComponentInChildren<DriverScript> ().gameObject.SetActive (false);
+				_CarGangedForDrive.GetComponentInChildren<DriverScript> (true).gameObject.SetActive (false);
+				_CarGangedNav.GetComponentInChildren<DriverScript> (true).gameObject.SetActive (false);
 			}
 			animControll.SetTrigger ("Idle");
 		}
@@ -557,8 +557,8 @@ public class PlayerScript : MonoBehaviour
 				_CarGangedForDrive.SetActive (true);
 				CameraCarTokenScript.tokenTransform = _CarGangedForDrive.transform;
 				_CarGangedNav.SetActive (false);
-				if (_CarGangedNav.GetComponentInChildren<DriverScript> ()
-					&& _CarGangedNav.GetComponentInChildren<DriverScript> ().gameObject.activeSelf)
+				if (_CarGangedNav.GetComponentInChildren<DriverScript> (true)
+					&& _CarGangedNav.GetComponentInChildren<DriverScript> (true).gameObject.activeSelf)
 				{
 					StartCoroutine(SeatInCarAnimation2 ());
 				}

@@ -132,6 +132,11 @@ public class PoliceWalkScript : MonoBehaviour {
 
 			yield return new WaitForSeconds (0.2f);
 
+			if (isDead) {
+				isShooting = false;
+				yield break;
+			}
+
 			transform.LookAt (destinationPlayer);
 
 			Rigidbody rBody = bullet.GetComponent<Rigidbody>();

@@ -37,7 +37,8 @@ public class RadarCarScript : MonoBehaviour {
 		if (trackedObjects.Count == 0) {return;}
 
 		for (int i = 0; i < borderObjects.Count; i++) {
-			helpTransform.LookAt(trackedObjects[i].transform);
+			if (!borderObjects[i]) {continue;}
+			helpTransform.LookAt(borderObjects[i].transform.parent);
 			borderObjects[i].transform.position = transform.position + switchDistance * helpTransform.forward;
 			borderObjects[i].layer = LayerMask.NameToLayer("RadarCar");
 		}

@@ -20,7 +20,8 @@ public class RadarScript : MonoBehaviour {
 		if (trackedObjects.Count == 0) {return;}
 
 		for (int i = 0; i < borderObjects.Count; i++) {
-			helpTransform.LookAt(trackedObjects[i].transform);
+			if (!borderObjects[i]) {continue;}
+			helpTransform.LookAt(borderObjects[i].transform.parent);
 			borderObjects[i].transform.position = transform.position + switchDistance * helpTransform.forward;
 			borderObjects[i].transform.rotation = Quaternion.Euler (90, 0, -transform.rotation.eulerAngles.y);
 			borderObjects[i].layer = LayerMask.NameToLayer("Radar");

@@ -24,8 +24,11 @@ public static class SaveLoad {
 		if (File.Exists(Application.persistentDataPath + FileName)) {
 			BinaryFormatter bf = new BinaryFormatter();
 			FileStream file = File.Open(Application.persistentDataPath + FileName, FileMode.Open);
-			SaveLoad.savedGames = (List<Character>)bf.Deserialize(file);
-			file.Close();
+			try {
+				SaveLoad.savedGames = (List<Character>)bf.Deserialize(file);
+			} finally {
+				file.Close();
+			}
 		}
 	}
 

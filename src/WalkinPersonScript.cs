@@ -353,8 +353,6 @@ public class WalkinPersonScript : MonoBehaviour {
 
 	public IEnumerator RestartFromDead() {
 
-		distance = Vector3.Distance (transform.position, destinationPlayer.position);
-
 		yield return new WaitForSeconds (20f);
 
 		bool canRestart = false;
@@ -375,6 +373,7 @@ public class WalkinPersonScript : MonoBehaviour {
 					canRestart = false;
 					break;
 				}
+				distance = Vector3.Distance (transform.position, destinationPlayer.position);
 				if (distance > 50)
 				{
 					canRestart = true;
@@ -423,6 +422,7 @@ public class WalkinPersonScript : MonoBehaviour {
 		{
 			TakeDead ();
 			StartCoroutine (RestartFromDead ());
+			yield break;
 		}
 		else
 		{

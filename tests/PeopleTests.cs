@@ -91,6 +91,9 @@ public class PeopleTests : StreetTest
         Run("wait 20");
         Assert.Equal("Walk", LastTrigger("Pedestrian"));
         Assert.True(Get<BoxCollider>("Pedestrian").enabled);
+        Run("send Pedestrian AccidentByCar", "wait 4", "send Pedestrian AccidentByCar", "wait 4", "send Pedestrian AccidentByCar", "wait 4");
+        Assert.Equal("Dead", LastTrigger("Pedestrian"));
+        Assert.False(Get<BoxCollider>("Pedestrian").enabled);
     }
 
     [Fact]

@@ -141,7 +141,7 @@ public class PlayerTests : StreetTest
         Run("wait 2");
         Assert.True(Max.joystickScript.enabled);
         Assert.Equal(0.7f, Max.healthSlider.value, 3);
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < 7; i++)
         {
             ShotByPolice1();
         }

@@ -73,6 +73,9 @@ public class WorldTests : StreetTest
         Run("send Door CloseDoor", "wait 2");
         Assert.Equal(0f, Quaternion.Angle(door.localRotation, Quaternion.Euler(270, 0, 0)));
         Assert.False(DoorOpenCloseScript.doorStatus);
+        Run("send Door OpenDoor", "wait 0.1", "send Door CloseDoor", "wait 2");
+        Assert.Equal(0f, Quaternion.Angle(door.localRotation, Quaternion.Euler(270, 0, 0)));
+        Assert.False(DoorOpenCloseScript.doorStatus);
     }
 
     [Fact]

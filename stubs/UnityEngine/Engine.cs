@@ -174,10 +174,10 @@ namespace UnityEngine
             routine.at = routine.body.Current is WaitForSeconds wait ? clock + wait.seconds : 0;
         }
 
-        /// <summary>A destroyed or deactivated object's coroutines end.</summary>
-        internal static void EndCoroutines()
+        /// <summary>A destroyed or deactivated object's coroutines end; with an owner, all of that script's.</summary>
+        internal static void EndCoroutines(MonoBehaviour owner = null)
         {
-            foreach (Routine routine in routines.Where(r => !r.owner || !r.owner.gameObject.activeInHierarchy))
+            foreach (Routine routine in routines.Where(r => r.owner == owner || !r.owner || !r.owner.gameObject.activeInHierarchy))
             {
                 routine.dead = true;
             }
