@@ -23,7 +23,7 @@ public class RadarCarScript : MonoBehaviour {
 		}
 
 
-		resol = (float)Screen.width / (float)Screen.height * 10f;
+		resol = (float)Screen.width / Screen.height * 10f;
 		multy = multy - (resol - 10f) * 16.35f;
 
 		cameraRadar.transform.localPosition = new Vector3 (cameraRadar.transform.localPosition.x, cameraRadar.transform.localPosition.y, multy);
